@@ -130,8 +130,7 @@ namespace ServoGainAdjustment.QuickAdjusting
 
             _threadFlag = true;
 
-            // Passes the tab index, not the slave address, as does RefreshChannelConfig.
-            monitorForm1.InitSlaveAdd((byte) _currentIndex);
+            monitorForm1.InitSlaveAdd(_slaveAdds[_currentIndex]);
             ThreadPool.QueueUserWorkItem(new WaitCallback(ReadParams));
             monitorForm1.MonitorFormLoad();
         }
@@ -148,7 +147,7 @@ namespace ServoGainAdjustment.QuickAdjusting
         private void _tabControl_SelectedIndexChanged(object sender, EventArgs e)
         {
             _currentIndex = _tabControl.SelectedIndex;
-            monitorForm1.RefreshChannelConfig((byte) _currentIndex);
+            monitorForm1.RefreshChannelConfig(_slaveAdds[_currentIndex]);
         }
 
         private void tabControl_Selecting(object sender, TabControlCancelEventArgs e)

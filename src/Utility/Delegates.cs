@@ -1,0 +1,8 @@
+namespace Utility
+{
+    public delegate void Action();
+
+    public delegate void Action<in T1, in T2, in T3>(T1 arg1, T2 arg2, T3 arg3);
+
+    public delegate TResult Func<in T, out TResult>(T arg);
+}
