@@ -654,14 +654,21 @@ namespace ServoGainAdjustment
         /// <param name="pp"></param>
         /// <param name="pn"></param>
         /// <param name="isManualConfig"></param>
-        public static void SetSelftuningMode(byte slaveAdd, int pp, int pn, bool isManualConfig)
+        /// <returns>false when the servo is not enabled within 10 s; nothing is started then</returns>
+        public static bool SetSelftuningMode(byte slaveAdd, int pp, int pn, bool isManualConfig)
         {
             var isCombPos = InteractiveInterface.GetParamVal(slaveAdd, "P0-05").Value == 0;
             var vals = ServoGainAdjustmentComm.GetServoStatusWord(slaveAdd);
             var result = ReadwriteOperation.BitsRead(vals, 2, 1); // 使能
-            // Blocks with no timeout until status bit 2 (enable) is set.
+            // Waits up to 10 s, polling every 100 ms, until status bit 2 (enable) is set.
+            var time = Stopwatch.StartNew();
             while (!result)
             {
+                if (time.ElapsedMilliseconds > 10000)
+                {
+                    return false;
+                }
+                Thread.Sleep(100);
                 vals = ServoGainAdjustmentComm.GetServoStatusWord(slaveAdd);
                 result = ReadwriteOperation.BitsRead(vals, 2, 1);
             }
@@ -681,6 +688,7 @@ namespace ServoGainAdjustment
                 ? new Int16[] {(Int16) (mSelectDirc ? 0x300 : 0x200)}
                 : new Int16[] {(Int16) ((mSelectDirc == isCombPos) ? 0x300 : 0x200)}; // isPos
             InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2107, (ushort) val[0]);
+            return true;
         }
 
         /// <summary>
@@ -976,6 +984,12 @@ namespace ServoGainAdjustment
             }
             var p = new Pen(Color.Gray) {DashStyle = DashStyle.Solid};
             e.Graphics.DrawRectangles(p, rectList.ToArray());
+            p.Dispose();
+            font.Dispose();
+            format.Dispose();
+            brush.Dispose();
+            b2.Dispose();
+            b1.Dispose();
         }
 
         /// <summary>
@@ -1185,7 +1199,8 @@ namespace ServoGainAdjustment
                     break;
                 }
             }
-            if (i == 3)
+            // The values read after the third prompt are checked too.
+            if (i == 3 && (val1 == 0 || (val1 == 1 && (val2 & 0X00FF) == 0)))
             {
                 Util.ShowErrMsg(string.Format("{0}\r\n{1}", Lang.Tr("当前使能设定状态无法进行有指令整定，"),
                     Lang.Tr("将退出自整定功能。")));

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Utility;
 using Xunit;
@@ -89,6 +90,17 @@ namespace ServoGainAdjustment.Tests
                 }
             };
             Assert.True(TuningConfiguration.SetServoEnable(1));
+        }
+
+        [Fact]
+        public void SetSelftuningModeGivesUpWhenTheServoIsNotEnabled()
+        {
+            var drive = TestDrive.Connect(0x366D, 1);
+            var setting = Task.Run(() => TuningConfiguration.SetSelftuningMode(1, 0, 0, true));
+
+            Assert.True(setting.Wait(15000), "still waiting for the enable");
+            Assert.False(setting.Result);
+            Assert.Equal(0, drive.Register(1, 0x2107));
         }
 
         [Fact]

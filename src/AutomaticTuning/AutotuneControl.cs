@@ -127,12 +127,12 @@ namespace ServoGainAdjustment.AutomaticTuning
             {
                 return;
             }
-            if (TuningConfiguration.SetServoEnable(_slaveAdd))
+            if (TuningConfiguration.SetServoEnable(_slaveAdd) ||
+                !TuningConfiguration.SetSelftuningMode(_slaveAdd, pp, pn, false))
             {
                 Util.ShowErrMsg(Lang.Tr("伺服使能失败"));
                 return;
             }
-            TuningConfiguration.SetSelftuningMode(_slaveAdd, pp, pn, false);
             BeginTuning(false);
         }
 
@@ -154,7 +154,11 @@ namespace ServoGainAdjustment.AutomaticTuning
                 return;
             }
             TuningConfiguration.CheckEnableMode(_slaveAdd);
-            TuningConfiguration.SetSelftuningMode(_slaveAdd, 0, 0, true);
+            if (!TuningConfiguration.SetSelftuningMode(_slaveAdd, 0, 0, true))
+            {
+                Util.ShowErrMsg(Lang.Tr("伺服使能失败"));
+                return;
+            }
             BeginTuning(true);
         }
 

@@ -35,10 +35,10 @@ namespace ServoGainAdjustment.AutomaticTuning
         private List<byte> _slaveAdds = new List<byte>();
         private readonly List<AutotuneControl> _autotuneControls = new List<AutotuneControl>();
         /// <summary>
-        /// Static, so it is shared by every instance; clearing it on close ends the polling loop of
-        /// whichever form started it.
+        /// Per form, so clearing it on close ends this form's polling loop even when a new form
+        /// opens before the loop wakes.
         /// </summary>
-        private static bool _threadStart;
+        private bool _threadStart;
 
         public AutotuneForm()
         {

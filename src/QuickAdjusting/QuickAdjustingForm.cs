@@ -89,7 +89,10 @@ namespace ServoGainAdjustment.QuickAdjusting
             {
                 // Adds 20 logical pixels for the tab header, scaled by DPI. At 144 DPI this is
                 // 20*144/96 = 30 px.
-                Height += (int) (20f*CreateGraphics().DpiY/96f);
+                using (var graphics = CreateGraphics())
+                {
+                    Height += (int) (20f*graphics.DpiY/96f);
+                }
             }
 
             if (_slaveAdds.Count == 1)
@@ -104,7 +107,10 @@ namespace ServoGainAdjustment.QuickAdjusting
             {
                 _tabControl.TabPages.Clear();
                 // 425 px at 96 DPI. At 120 DPI this becomes 531 px.
-                _tabControl.Height = (int)(425f * CreateGraphics().DpiY / 96f); 
+                using (var graphics = CreateGraphics())
+                {
+                    _tabControl.Height = (int)(425f * graphics.DpiY / 96f);
+                }
                 tableLayoutPanel1.Controls.Add(_tabControl, 0, 0);
                 _tabControl.Selecting +=
                     tabControl_Selecting;
