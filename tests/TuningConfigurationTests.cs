@@ -93,13 +93,14 @@ namespace ServoGainAdjustment.Tests
         }
 
         [Fact]
-        public void SetSelftuningModeGivesUpWhenTheServoIsNotEnabled()
+        public async Task SetSelftuningModeGivesUpWhenTheServoIsNotEnabled()
         {
             var drive = TestDrive.Connect(0x366D, 1);
             var setting = Task.Run(() => TuningConfiguration.SetSelftuningMode(1, 0, 0, true));
 
-            Assert.True(setting.Wait(15000), "still waiting for the enable");
-            Assert.False(setting.Result);
+            // A wait without end fails here after 15 s.
+            Assert.Same(setting, await Task.WhenAny(setting, Task.Delay(15000)));
+            Assert.False(await setting);
             Assert.Equal(0, drive.Register(1, 0x2107));
         }
 
