@@ -73,7 +73,7 @@ namespace ServoGainAdjustment
         /// </summary>
         /// <param name="slaveAdd"></param>
         /// <returns></returns>
-        public static double GetInertiaTrip(byte slaveAdd)
+        public static double GetInertiaRatio(byte slaveAdd)
         {
             // Firmware before 364F has no usable P2-15 inertia ratio, so a neutral 1 is returned.
             if (InteractiveInterface.IsLaterVersion == null || !InteractiveInterface.IsLaterVersion("364F"))
@@ -91,7 +91,7 @@ namespace ServoGainAdjustment
         ///     最大惯量比
         /// </summary>
         /// <returns></returns>
-        public static int GetMaxInterTrip()
+        public static int GetMaxInertiaRatio()
         {
             // -1 tells the caller that the maximum is unavailable on firmware before 364F.
             if (InteractiveInterface.IsLaterVersion == null || !InteractiveInterface.IsLaterVersion("364F"))
@@ -107,7 +107,7 @@ namespace ServoGainAdjustment
         /// </summary>
         /// <param name="slaveAdd"></param>
         /// <param name="val"></param>
-        public static void SetInterialTrip(byte slaveAdd, decimal val)
+        public static void SetInertiaRatio(byte slaveAdd, decimal val)
         {
             // The value is stored in hundredths, and the fraction beyond two decimals is
             // truncated. After the write, the local cache is updated and observers are notified

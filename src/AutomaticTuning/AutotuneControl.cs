@@ -44,13 +44,13 @@ namespace ServoGainAdjustment.AutomaticTuning
             numRigidity.Value = InteractiveInterface.GetParamVal(_slaveAdd, "P2-02.2").Value;
             numTuneMode.Maximum = InteractiveInterface.GetParamInfo("P2-02.0").Max;
             numTuneMode.Value = InteractiveInterface.GetParamVal(_slaveAdd, "P2-02.0").Value;
-            var maxInertia = TuningConfiguration.GetMaxInterTrip();
+            var maxInertia = TuningConfiguration.GetMaxInertiaRatio();
             numInertia.Enabled = btnSetInertia.Enabled = maxInertia != -1;
             if (maxInertia != -1)
             {
                 numInertia.Maximum = maxInertia;
             }
-            numInertia.Value = (decimal) TuningConfiguration.GetInertiaTrip(_slaveAdd);
+            numInertia.Value = (decimal) TuningConfiguration.GetInertiaRatio(_slaveAdd);
             TuningConfiguration.UpDataStatusRegDg(_slaveAdd, dgStatus);
             timer1.Start();
         }
@@ -214,7 +214,7 @@ namespace ServoGainAdjustment.AutomaticTuning
                 return;
             }
             TuningConfiguration.UpdateAndNotify(_slaveAdd);
-            numInertia.Value = (decimal) TuningConfiguration.GetInertiaTrip(_slaveAdd);
+            numInertia.Value = (decimal) TuningConfiguration.GetInertiaRatio(_slaveAdd);
             lblResult.Text = Lang.Tr("整定完成");
             EndTuning();
         }
@@ -281,7 +281,7 @@ namespace ServoGainAdjustment.AutomaticTuning
 
         private void btnSetInertia_Click(object sender, EventArgs e)
         {
-            RunSequence(() => TuningConfiguration.SetInterialTrip(_slaveAdd, numInertia.Value));
+            RunSequence(() => TuningConfiguration.SetInertiaRatio(_slaveAdd, numInertia.Value));
         }
 
         private void btnClose_Click(object sender, EventArgs e)
