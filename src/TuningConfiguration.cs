@@ -20,9 +20,9 @@ namespace ServoGainAdjustment
 
         public static double gearRatio;
         public static AutoTuneParas MStatus = new AutoTuneParas();
-        private static readonly UInt16[] GearRatio = { 0x000B, 0x000C, 0x000D, 0x000E, 0x500 };
+        private static readonly UInt16[] GearRatioRegisters = { 0x000B, 0x000C, 0x000D, 0x000E, 0x500 };
 
-        private static readonly List<ServoGearRatioPara> GearRatioParm =
+        private static readonly List<ServoGearRatioPara> GearRatioParas =
             new List<ServoGearRatioPara>();
 
         public static Dictionary<byte, List<ServoParaVal>> DefaultParaTune =
@@ -195,11 +195,11 @@ namespace ServoGainAdjustment
         {
             // Only 90% of the distance between the two entered positions is used as the stroke.
             // For example, 0 and 100000 give 90000 before gear scaling.
-            var linitStroke = Math.Abs(Convert.ToInt32(a.Text) - Convert.ToInt32(b.Text))*0.9;
-            linitStroke = ElectronicGearRatio(slaveAdd, linitStroke);
+            var stroke = Math.Abs(Convert.ToInt32(a.Text) - Convert.ToInt32(b.Text))*0.9;
+            stroke = ElectronicGearRatio(slaveAdd, stroke);
             // Returns true when the scaled stroke is not below the P2-87/P2-88 limit, meaning it
             // is out of range.
-            return !JudgeInchStroke(slaveAdd, linitStroke);
+            return !JudgeInchStroke(slaveAdd, stroke);
         }
 
         /// <summary>
@@ -468,19 +468,19 @@ namespace ServoGainAdjustment
 
         public static bool JudgeCycle(byte slaveAdd, ref int autostate)
         {
-            var time2 = new Stopwatch();
+            var time = new Stopwatch();
             var flag = false;
-            time2.Start();
+            time.Start();
             // The status word is polled for up to 10 s, waiting for bit 9. The error state is
             // refreshed on every pass so the caller sees the last value. The jog is stopped with
             // 0xA00 whether or not the bit appears.
-            while (time2.ElapsedMilliseconds <= 10000)
+            while (time.ElapsedMilliseconds <= 10000)
             {
-                var vals2 = ServoGainAdjustmentComm.GetServoStatusWord(slaveAdd);
+                var vals = ServoGainAdjustmentComm.GetServoStatusWord(slaveAdd);
                 autostate = AATErrorState(slaveAdd);
-                if (ReadwriteOperation.BitsRead(vals2, 9, 1))
+                if (ReadwriteOperation.BitsRead(vals, 9, 1))
                 {
-                    time2.Stop();
+                    time.Stop();
                     InchMotion(slaveAdd, 0xA00);
                     flag = true;
                     break;
@@ -488,7 +488,7 @@ namespace ServoGainAdjustment
             }
             if (!flag)
             {
-                time2.Stop();
+                time.Stop();
                 InchMotion(slaveAdd, 0xA00);
             }
             return flag;
@@ -556,7 +556,7 @@ namespace ServoGainAdjustment
             {
                 InteractiveInterface.WriteMultParam(slaveAdd, DefaultParaTune[slaveAdd]);
             }
-            SoftStaringServo(slaveAdd);
+            SoftStartingServo(slaveAdd);
         }
 
         /// <summary>
@@ -564,7 +564,7 @@ namespace ServoGainAdjustment
         /// </summary>
         /// <param name="slaveAdd"></param>
         /// <param name="val"></param>
-        public static void configuration_setting_mode(byte slaveAdd, Int16 val)
+        public static void ConfigurationSettingMode(byte slaveAdd, Int16 val)
         {
             InteractiveInterface.LogPringting("配置整定模式到F1-07\n");
             InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2107, (ushort) val);
@@ -633,7 +633,7 @@ namespace ServoGainAdjustment
                 InteractiveInterface.LogPringting("使能状态正常\n");
                 return false;
             }
-            SoftStaringServo(slaveAdd);
+            SoftStartingServo(slaveAdd);
             vals = ServoGainAdjustmentComm.GetServoStatusWord(slaveAdd);
             if (ReadwriteOperation.BitsRead(vals, 2, 1))
             {
@@ -722,7 +722,7 @@ namespace ServoGainAdjustment
         ///     软重启
         /// </summary>
         /// <param name="slaveAdd"></param>
-        public static void SoftStaringServo(byte slaveAdd)
+        public static void SoftStartingServo(byte slaveAdd)
         {
             // From 365C on, no soft restart is done.
             if (InteractiveInterface.IsLaterVersion("365C"))
@@ -767,12 +767,12 @@ namespace ServoGainAdjustment
         /// </summary>
         private static ServoParaVal GetStateValues(byte slaveAdd)
         {
-            var item1 = new ServoParaVal();
+            var item = new ServoParaVal();
             var x = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F18, 1);
-            item1.SerialNumber = "UF-24";
+            item.SerialNumber = "UF-24";
 
-            item1.Value = x[0];
-            return item1;
+            item.Value = x[0];
+            return item;
         }
 
         /// <summary>
@@ -790,8 +790,8 @@ namespace ServoGainAdjustment
 
         public static int AATErrorState(byte slaveAdd)
         {
-            var kvals = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F19, 1);
-            int hist = kvals[0];
+            var vals = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F19, 1);
+            int hist = vals[0];
             return hist;
         }
 
@@ -832,25 +832,25 @@ namespace ServoGainAdjustment
         /// <returns></returns>
         public static string GetErrorState(byte slaveAdd, int error)
         {
-            var vals2 = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F1B, 1);
+            var vals = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F1B, 1);
             var errorval = "";
             // Values with no match give an empty string. This requires UF-25 to be in the loaded
             // register types.
             var item = MStatus.AllRegisterTypes.Find(it => it.SerialNumber == "UF-25");
-            foreach (var temp2 in item.StatusValue)
+            foreach (var statusValue in item.StatusValue)
             {
-                if (temp2.Value != error)
+                if (statusValue.Value != error)
                 {
                     continue;
                 }
-                errorval = Lang.Nation == "zh-CHS" ? temp2.Classified : temp2.Classified_En;
+                errorval = Lang.Nation == "zh-CHS" ? statusValue.Classified : statusValue.Classified_En;
                 break;
             }
             // -5 means the detailed cause is in UF-27 (0x1F1B), so that text is returned instead
             // of the UF-25 text.
             if (error == -5)
             {
-                return GetUf27ErrorState(vals2[0]);
+                return GetUf27ErrorState(vals[0]);
             }
             return errorval;
         }
@@ -858,20 +858,20 @@ namespace ServoGainAdjustment
         private static string GetUf27ErrorState(int val)
         {
             var errorval = "";
-            var item2 = MStatus.AllRegisterTypes.Find(item => item.SerialNumber == "UF-27");
-            foreach (var temp2 in item2.StatusValue)
+            var item = MStatus.AllRegisterTypes.Find(it => it.SerialNumber == "UF-27");
+            foreach (var statusValue in item.StatusValue)
             {
-                if (temp2.Value != val)
+                if (statusValue.Value != val)
                 {
                     continue;
                 }
-                errorval = Lang.Nation == "zh-CHS" ? temp2.Classified : temp2.Classified_En;
+                errorval = Lang.Nation == "zh-CHS" ? statusValue.Classified : statusValue.Classified_En;
                 break;
             }
             return errorval;
         }
 
-        public static void ReadStatue(byte slaveAdd)
+        public static void ReadRelatedParas(byte slaveAdd)
         {
             var x =
                 MStatus.RelatedParas.ConvertAll(item => (new ServoParaVal(item, 0)));
@@ -916,7 +916,7 @@ namespace ServoGainAdjustment
             // start conditions are checked.
             if (AATErrorState(slaveAdd) < 0 || IIDErrorState(slaveAdd) > 0)
             {
-                SoftStaringServo(slaveAdd);
+                SoftStartingServo(slaveAdd);
             }
             return SettingCondition(slaveAdd);
         }
@@ -946,8 +946,8 @@ namespace ServoGainAdjustment
         /// <param name="e"></param>
         public static void DrawTab(TabControl a, DrawItemEventArgs e)
         {
-            var b1 = new SolidBrush(Color.White);
-            var b2 = new SolidBrush(Color.LightGray);
+            var selectedBrush = new SolidBrush(Color.White);
+            var unselectedBrush = new SolidBrush(Color.LightGray);
             var rectList = new List<Rectangle>
             {
                 a.GetTabRect(0),
@@ -957,13 +957,13 @@ namespace ServoGainAdjustment
             // the text is drawn vertically.
             if (a.SelectedIndex == 1)
             {
-                e.Graphics.FillRectangle(b2, rectList[0]);
-                e.Graphics.FillRectangle(b1, rectList[1]);
+                e.Graphics.FillRectangle(unselectedBrush, rectList[0]);
+                e.Graphics.FillRectangle(selectedBrush, rectList[1]);
             }
             if (a.SelectedIndex == 0)
             {
-                e.Graphics.FillRectangle(b2, rectList[1]);
-                e.Graphics.FillRectangle(b1, rectList[0]);
+                e.Graphics.FillRectangle(unselectedBrush, rectList[1]);
+                e.Graphics.FillRectangle(selectedBrush, rectList[0]);
             }
 
             var strList = new List<string>
@@ -988,8 +988,8 @@ namespace ServoGainAdjustment
             font.Dispose();
             format.Dispose();
             brush.Dispose();
-            b2.Dispose();
-            b1.Dispose();
+            unselectedBrush.Dispose();
+            selectedBrush.Dispose();
         }
 
         /// <summary>
@@ -1051,13 +1051,13 @@ namespace ServoGainAdjustment
 
         public static void ReadGearRatioLocaWidth(byte slaveAdd)
         {
-            GearRatioParm.Clear();
-            // Registers are read in GearRatio order; CalculatedCoin relies on indices 0..4
-            // following that order.
-            foreach (var item in GearRatio)
+            GearRatioParas.Clear();
+            // Registers are read in GearRatioRegisters order; CalculatedCoin relies on indices
+            // 0..4 following that order.
+            foreach (var item in GearRatioRegisters)
             {
                 var val = InteractiveInterface.ReadHoldingRegisters(slaveAdd, item, 1);
-                GearRatioParm.Add(new ServoGearRatioPara(item, val));
+                GearRatioParas.Add(new ServoGearRatioPara(item, val));
             }
         }
 
@@ -1071,22 +1071,22 @@ namespace ServoGainAdjustment
             // When the 0x000B/0x000C pulse count is zero, the ratio is 0x000D/0x000E. Otherwise it
             // is that count over feedback precision. 0x500 is then rewritten as its value divided
             // by the ratio, and Convert.ToInt16 throws if the result is outside the Int16 range.
-            if (GearRatioParm[0].Value[0] == 0 && GearRatioParm[1].Value[0] == 0)
+            if (GearRatioParas[0].Value[0] == 0 && GearRatioParas[1].Value[0] == 0)
             {
-                gearRatio = (double) GearRatioParm[2].Value[0]/(double) GearRatioParm[3].Value[0];
+                gearRatio = (double) GearRatioParas[2].Value[0]/(double) GearRatioParas[3].Value[0];
             }
             else
             {
                 var feedPulse = int.Parse(ServoGainAdjustmentComm.GetMotorFeedprecision(slaveAdd));
-                gearRatio = (double) (GearRatioParm[1].Value[0]*10000 + GearRatioParm[0].Value[0])/feedPulse;
+                gearRatio = (double) (GearRatioParas[1].Value[0]*10000 + GearRatioParas[0].Value[0])/feedPulse;
             }
-            val1[0] = Convert.ToInt16(GearRatioParm[4].Value[0]/gearRatio);
-            InteractiveInterface.WriteSingleRegister(slaveAdd, GearRatio[4], (ushort) val1[0]);
+            val1[0] = Convert.ToInt16(GearRatioParas[4].Value[0]/gearRatio);
+            InteractiveInterface.WriteSingleRegister(slaveAdd, GearRatioRegisters[4], (ushort) val1[0]);
         }
 
         public static void WritetoStatusRegister(byte slaveAdd)
         {
-            GearRatioParm.ForEach(
+            GearRatioParas.ForEach(
                 item =>
                     InteractiveInterface.WriteMultipleRegisters(slaveAdd, item.SerialNumberModbus,
                         Array.ConvertAll(item.Value, o => (UInt16) o)));

@@ -75,7 +75,7 @@ namespace ServoGainAdjustment.Tests
         {
             var drive = TestDrive.Connect(0x366D, 1);
             Assert.True(TuningConfiguration.ReadStatus(1));
-            TuningConfiguration.configuration_setting_mode(1, 0x100);
+            TuningConfiguration.ConfigurationSettingMode(1, 0x100);
             Assert.False(TuningConfiguration.ReadStatus(1));
 
             Assert.False(TuningConfiguration.SetServoEnable(1));

@@ -164,7 +164,7 @@ namespace ServoGainAdjustment.AutomaticTuning
 
         private bool EnterConfiguration()
         {
-            TuningConfiguration.configuration_setting_mode(_slaveAdd, 0x100);
+            TuningConfiguration.ConfigurationSettingMode(_slaveAdd, 0x100);
             if (TuningConfiguration.ReadStatus(_slaveAdd))
             {
                 Util.ShowErrMsg(Lang.Tr("进入整定模式失败"));
@@ -187,7 +187,7 @@ namespace ServoGainAdjustment.AutomaticTuning
             _isTuning = false;
             btnStart.Enabled = true;
             btnStop.Enabled = false;
-            TuningConfiguration.configuration_setting_mode(_slaveAdd, 0);
+            TuningConfiguration.ConfigurationSettingMode(_slaveAdd, 0);
             if (_withCommand)
             {
                 TuningConfiguration.ResetControlAndEnableMode(_slaveAdd, _controlAndEnableMode);

@@ -130,7 +130,7 @@ namespace ServoGainAdjustment.AutomaticTuning
                         try
                         {
                             InteractiveInterface.LogPringting("读取更新参数数值\n");
-                            TuningConfiguration.ReadStatue(_slaveAdds[_currentIndex]);
+                            TuningConfiguration.ReadRelatedParas(_slaveAdds[_currentIndex]);
                         }
                         catch
                         {
