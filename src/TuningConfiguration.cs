@@ -613,10 +613,6 @@ namespace ServoGainAdjustment
                     ServoGainAdjustmentComm.SetCrcCheck(false);
                     makeTimes = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x0509, 1);
                 }
-                catch (Exception)
-                {
-                    throw;
-                }
                 finally
                 {
                     Thread.Sleep(makeTimes[0]*2);
@@ -679,15 +675,15 @@ namespace ServoGainAdjustment
             if (InteractiveInterface.IsLaterVersion("365C"))
             {
                 var dir = isManualConfig
-                    ? new Int16[] {(Int16) (mSelectDirc ? 2 : 1)}
-                    : new Int16[] {(Int16) ((mSelectDirc == isCombPos) ? 2 : 1)}; // isPos
+                    ? (mSelectDirc ? 2 : 1)
+                    : ((mSelectDirc == isCombPos) ? 2 : 1); // isPos
                 InteractiveInterface.WriteSingleRegister(slaveAdd, 0x210B,
-                    (ushort) dir[0]);
+                    (ushort) dir);
             }
             var val = isManualConfig
-                ? new Int16[] {(Int16) (mSelectDirc ? 0x300 : 0x200)}
-                : new Int16[] {(Int16) ((mSelectDirc == isCombPos) ? 0x300 : 0x200)}; // isPos
-            InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2107, (ushort) val[0]);
+                ? (mSelectDirc ? 0x300 : 0x200)
+                : ((mSelectDirc == isCombPos) ? 0x300 : 0x200); // isPos
+            InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2107, (ushort) val);
             return true;
         }
 
@@ -703,10 +699,8 @@ namespace ServoGainAdjustment
             // take the signed low/high words, while 0x0257 takes the magnitude.
             var trip = Convert.ToInt64((pn - pp)*0.9*gearRatio);
             var newtrip = trip > Int32.MaxValue ? Int32.MaxValue : (trip < Int32.MinValue ? Int32.MinValue : (int) trip);
-            var val1 = new Int16[] {(Int16) ((newtrip) & 0xFFFF)};
-            var val2 = new Int16[] {(Int16) (((newtrip) & 0xFFFF0000) >> 0x10)};
-            InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2109, (ushort) val1[0]);
-            InteractiveInterface.WriteSingleRegister(slaveAdd, 0x210A, (ushort) val2[0]);
+            InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2109, (ushort) (newtrip & 0xFFFF));
+            InteractiveInterface.WriteSingleRegister(slaveAdd, 0x210A, (ushort) ((newtrip & 0xFFFF0000) >> 0x10));
 
             var data = new Int16[2];
 
@@ -745,10 +739,6 @@ namespace ServoGainAdjustment
                 // write throws.
                 InteractiveInterface.WriteSingleRegister(slaveAdd, 0x0509, 0x7418);
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 Thread.Sleep(2500);
@@ -784,29 +774,25 @@ namespace ServoGainAdjustment
         {
             InteractiveInterface.LogPringting("整定阶段（AAT Sequence）, 读取UF-24(0x1F18)");
             var val = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F18, 1);
-            int hist = val[0];
-            return hist;
+            return val[0];
         }
 
         public static int AATErrorState(byte slaveAdd)
         {
             var vals = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F19, 1);
-            int hist = vals[0];
-            return hist;
+            return vals[0];
         }
 
         public static int IIDState(byte slaveAdd)
         {
             var vals = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F1A, 1);
-            int hist = vals[0];
-            return hist;
+            return vals[0];
         }
 
         public static int IIDErrorState(byte slaveAdd)
         {
             var vals = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F1B, 1);
-            int hist = vals[0];
-            return hist;
+            return vals[0];
         }
 
         public static List<int> IIDAndAATState(byte slaveAdd)
@@ -1067,21 +1053,20 @@ namespace ServoGainAdjustment
         /// <param name="slaveAdd"></param>
         public static void CalculatedCoin(byte slaveAdd)
         {
-            var val1 = new short[1];
             // When the 0x000B/0x000C pulse count is zero, the ratio is 0x000D/0x000E. Otherwise it
             // is that count over feedback precision. 0x500 is then rewritten as its value divided
             // by the ratio, and Convert.ToInt16 throws if the result is outside the Int16 range.
             if (GearRatioParas[0].Value[0] == 0 && GearRatioParas[1].Value[0] == 0)
             {
-                gearRatio = (double) GearRatioParas[2].Value[0]/(double) GearRatioParas[3].Value[0];
+                gearRatio = (double) GearRatioParas[2].Value[0]/GearRatioParas[3].Value[0];
             }
             else
             {
                 var feedPulse = int.Parse(ServoGainAdjustmentComm.GetMotorFeedprecision(slaveAdd));
                 gearRatio = (double) (GearRatioParas[1].Value[0]*10000 + GearRatioParas[0].Value[0])/feedPulse;
             }
-            val1[0] = Convert.ToInt16(GearRatioParas[4].Value[0]/gearRatio);
-            InteractiveInterface.WriteSingleRegister(slaveAdd, GearRatioRegisters[4], (ushort) val1[0]);
+            InteractiveInterface.WriteSingleRegister(slaveAdd, GearRatioRegisters[4],
+                (ushort) Convert.ToInt16(GearRatioParas[4].Value[0]/gearRatio));
         }
 
         public static void WritetoStatusRegister(byte slaveAdd)

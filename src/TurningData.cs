@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Utility;
+using Utility.ServoDataStructure;
 
 namespace ServoGainAdjustment
 {
@@ -10,11 +11,11 @@ namespace ServoGainAdjustment
         {
             // Replaced on every call, so results from earlier calls are discarded.
             TuningConfiguration.DefaultParaTune =
-                new Dictionary<byte, List<Utility.ServoDataStructure.ServoParaVal>>();
+                new Dictionary<byte, List<ServoParaVal>>();
             // Builds a new list on each call, so every axis keeps its own values.
-            Utility.Func<byte, List<Utility.ServoDataStructure.ServoParaVal>> paraList = delegate
+            Utility.Func<byte, List<ServoParaVal>> paraList = delegate
             {
-                var servoParaVals = new List<Utility.ServoDataStructure.ServoParaVal>();
+                var servoParaVals = new List<ServoParaVal>();
                 #region 32bit_P1-00/01/02,P2-35/36/37, P1-10/11/12, P2-38/39, P2-42, P1-33, P2-41, P2-00.0~P2-00.3, P2-03.0~P2-03.3
                 string[] paraNum =
                 {
@@ -25,7 +26,7 @@ namespace ServoGainAdjustment
                 };
                 foreach (var t in paraNum)
                 {
-                    servoParaVals.Add(new Utility.ServoDataStructure.ServoParaVal(t, 0));
+                    servoParaVals.Add(new ServoParaVal(t, 0));
                 }
                 #endregion
                 #region 16bit_P2-47~85
@@ -33,32 +34,30 @@ namespace ServoGainAdjustment
                 // that makes 61 reads per axis.
                 for (var i = 47; i < 86; ++i)
                 {
-                    servoParaVals.Add(new Utility.ServoDataStructure.ServoParaVal("P2-" + i, 0));
+                    servoParaVals.Add(new ServoParaVal("P2-" + i, 0));
                 }
                 #endregion
                 return servoParaVals;
             };
-            Utility.Action<byte, int, List<Utility.ServoDataStructure.ServoParaVal>> readParaTune = delegate(
-                byte slaveAdd, int paraCount, List<Utility.ServoDataStructure.ServoParaVal> paraVals)
+            Utility.Action<byte, int, List<ServoParaVal>> readParaTune = delegate(
+                byte slaveAdd, int paraCount, List<ServoParaVal> paraVals)
             {
                 foreach (var servoParaVal in paraVals)
                 {
-                    var recTemp = new short[1];
-                    var temp = InteractiveInterface.GetParamInfo(servoParaVal.SerialNumber);
-                    recTemp[0] = (short) temp.ModbusAddress;
+                    var paraInfo = InteractiveInterface.GetParamInfo(servoParaVal.SerialNumber);
                     // The address write must come before the read of 0x1F09 on the same slave.
                     // Each parameter is read with its own address set.
-                    InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2E04, (ushort) recTemp[0]);
+                    InteractiveInterface.WriteSingleRegister(slaveAdd, 0x2E04, paraInfo.ModbusAddress);
                     var buf = InteractiveInterface.ReadHoldingRegisters(slaveAdd, 0x1F09, 1);
-                    if (temp.BitLength != 0)
+                    if (paraInfo.BitLength != 0)
                     {
                         // Parameters with a bit field keep only BitLength bits, starting at
                         // StartBit.
-                        buf[0] = Utility.ReadwriteOperation.BitRead(buf[0], temp.StartBit, temp.BitLength);
+                        buf[0] = ReadwriteOperation.BitRead(buf[0], paraInfo.StartBit, paraInfo.BitLength);
                     }
                     // For unsigned parameters the raw short is widened without its sign. For
                     // example, -1 becomes 65535.
-                    servoParaVal.Value = temp.IsUnsigned ? ((ushort) buf[0]) : (int) buf[0];
+                    servoParaVal.Value = paraInfo.IsUnsigned ? ((ushort) buf[0]) : (int) buf[0];
                     if (processNotify != null)
                     {
                         // Called once per parameter, so there are 61 calls for each axis.

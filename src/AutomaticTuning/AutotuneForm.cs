@@ -56,7 +56,7 @@ namespace ServoGainAdjustment.AutomaticTuning
                 {
                     Dock = DockStyle.Fill
                 };
-                autotuneControl.CloseForm += new Utility.Action(CloseForm);
+                autotuneControl.CloseForm += CloseForm;
                 Controls.Add(autotuneControl);
                 autotuneControl.InitForm();
                 _autotuneControls.Add(autotuneControl);
@@ -75,7 +75,7 @@ namespace ServoGainAdjustment.AutomaticTuning
                 _slaveAdds.ForEach(delegate(byte slave)
                 {
                     var control = new AutotuneControl(slave) {Dock = DockStyle.Fill};
-                    control.CloseForm += new Utility.Action(CloseForm);
+                    control.CloseForm += CloseForm;
                     // The tab label is the axis position in the list; with duplicate addresses,
                     // IndexOf returns the first match and labels repeat.
                     _tabControl.TabPages.Add(string.Format("Axis-{0}", _slaveAdds.IndexOf(slave) + 1));
@@ -86,7 +86,7 @@ namespace ServoGainAdjustment.AutomaticTuning
             }
             _currentIndex = 0;
             _threadStart = true;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(ReadAutoStatus));
+            ThreadPool.QueueUserWorkItem(ReadAutoStatus);
         }
 
         private void CloseForm()

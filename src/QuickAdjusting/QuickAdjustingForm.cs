@@ -137,7 +137,7 @@ namespace ServoGainAdjustment.QuickAdjusting
             _threadFlag = true;
 
             monitorForm1.InitSlaveAdd(_slaveAdds[_currentIndex]);
-            ThreadPool.QueueUserWorkItem(new WaitCallback(ReadParams));
+            ThreadPool.QueueUserWorkItem(ReadParams);
             monitorForm1.MonitorFormLoad();
         }
 
